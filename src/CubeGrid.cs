@@ -723,10 +723,10 @@ public class CubeGrid : MonoBehaviour
                     {
                         rotation = new Vector3Int(0, 0, 0);
                         xyz = new Vector3Int(size, size, size);
-                        // Both letters of a pair turn +90 about the same axis. The letter only
-                        // chooses the min or the max outer layer.
+                        // Each letter turns its own side clockwise as seen from that side: +90
+                        // for U, R and B on the max layer, -90 for D, L and F on the min layer.
                         xyz.y = "D".Equals(methods[i][0].ToString()) ? minArrangement : maxArrangement;
-                        rotation.y = 90;
+                        rotation.y = "D".Equals(methods[i][0].ToString()) ? -90 : 90;
                         break;
                     }
                 case 'L':
@@ -735,7 +735,7 @@ public class CubeGrid : MonoBehaviour
                         rotation = new Vector3Int(0, 0, 0);
                         xyz = new Vector3Int(size, size, size);
                         xyz.x = "L".Equals(methods[i][0].ToString()) ? minArrangement : maxArrangement;
-                        rotation.x = 90;
+                        rotation.x = "L".Equals(methods[i][0].ToString()) ? -90 : 90;
                         break;
                     }
                 case 'F':
@@ -744,7 +744,7 @@ public class CubeGrid : MonoBehaviour
                         rotation = new Vector3Int(0, 0, 0);
                         xyz = new Vector3Int(size, size, size);
                         xyz.z = "F".Equals(methods[i][0].ToString()) ? minArrangement : maxArrangement;
-                        rotation.z = 90;
+                        rotation.z = "F".Equals(methods[i][0].ToString()) ? -90 : 90;
                         break;
                     }
                 default:
@@ -798,7 +798,7 @@ public class CubeGrid : MonoBehaviour
 
     private List<string> SplitCode(string code)
     {
-        return new List<string>(code.Split(' '));
+        return new List<string>(code.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries));
     }
 
     private List<string> AddSpaces(string code)
@@ -900,8 +900,7 @@ public class CubeGrid : MonoBehaviour
             cell.ChangeColorAnimation(Direction.Back, false);
         }
 
-        // Because of the else-if chain, a cell on several finished faces lights only the first of
-        // them in the order Left, Right, Down, Up, Front, Back.
+        // A cell on several finished faces lights each of them.
         for (int i = 0; i < grid.Length; i++)
         {
             CubeCell cell = grid[i].GetComponent<CubeCell>();
@@ -909,23 +908,23 @@ public class CubeGrid : MonoBehaviour
             {
                 cell.ChangeColorAnimation(Direction.Left, true);
             }
-            else if (cell.Coordinate.x == maxArrangement && CubeFace.isSameFaceDirection(r))
+            if (cell.Coordinate.x == maxArrangement && CubeFace.isSameFaceDirection(r))
             {
                 cell.ChangeColorAnimation(Direction.Right, true);
             }
-            else if (cell.Coordinate.y == minArrangement && CubeFace.isSameFaceDirection(d))
+            if (cell.Coordinate.y == minArrangement && CubeFace.isSameFaceDirection(d))
             {
                 cell.ChangeColorAnimation(Direction.Down, true);
             }
-            else if (cell.Coordinate.y == maxArrangement && CubeFace.isSameFaceDirection(u))
+            if (cell.Coordinate.y == maxArrangement && CubeFace.isSameFaceDirection(u))
             {
                 cell.ChangeColorAnimation(Direction.Up, true);
             }
-            else if (cell.Coordinate.z == minArrangement && CubeFace.isSameFaceDirection(f))
+            if (cell.Coordinate.z == minArrangement && CubeFace.isSameFaceDirection(f))
             {
                 cell.ChangeColorAnimation(Direction.Fornt, true);
             }
-            else if (cell.Coordinate.z == maxArrangement && CubeFace.isSameFaceDirection(b))
+            if (cell.Coordinate.z == maxArrangement && CubeFace.isSameFaceDirection(b))
             {
                 cell.ChangeColorAnimation(Direction.Back, true);
             }

@@ -168,19 +168,17 @@ public class SettingView : BaseView
         cubeSizeDropdown.value = (int)model.cubeSize;
         easeTypeDropdown.value = (int)model.easeType;
         rotationTimeSlider.value = model.rotationTime;
-        // The value is assigned before maxValue, so the slider clamps it against the previous
-        // range. A model value above the old max is cut down and then passed to the change
-        // handler.
-        scrollVelocitySlider.value = model.scrollVelocity;
+        // The range is set before the value, so the value is not clamped by the previous range.
         // The slider range depends on the screen's shorter side. For example, on a 1080x1920
         // screen the max is 1080.
         scrollVelocitySlider.maxValue = Mathf.Min(Screen.width, Screen.height);
+        scrollVelocitySlider.value = model.scrollVelocity;
 
-        // The value is again set before the new 20%–80% range. For example, on a 1080-wide screen
-        // the range is 216–864.
-        assistCameraSizeSlider.value = model.assistCameraSize;
+        // Again the new 20%–80% range comes first. For example, on a 1080-wide screen the range
+        // is 216–864.
         assistCameraSizeSlider.minValue = Mathf.Min(Screen.width, Screen.height) * 0.2f;
         assistCameraSizeSlider.maxValue = Mathf.Min(Screen.width, Screen.height) * 0.8f;
+        assistCameraSizeSlider.value = model.assistCameraSize;
 
         rotationTimeText.i18nTFormat("转动动画持续时间 : {0:0.00}s", model.rotationTime);
         scrollVelocityText.i18nTFormat("魔方滑动速度 : {0}", model.scrollVelocity);
