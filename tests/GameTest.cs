@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,10 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        // A device whose system language is neither Chinese nor English: the game starts in
+        // Simplified Chinese.
+        Environment.SetEnvironmentVariable("LANG", "C.UTF-8");
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Environment.SetEnvironmentVariable(PlayerPrefs.FileVariable, prefs);
         Device.Start();
     }
@@ -49,7 +54,13 @@ public abstract class GameTest : IDisposable
         return $"{Mathf.RoundToInt(point.x)} {Mathf.RoundToInt(point.y)}";
     }
 
-    protected static void Swipe(string from, string to) => Run("touch " + from, "move " + to, "wait 0.4", "up");
+    protected static void Swipe(string from, string to) => Run("touch " + from, "move " + to, "wait 0.5", "up");
+
+    /// <summary>Plays a typed scramble code from the settings, then closes them.</summary>
+    protected static void Scramble(string code) => Run("click settingButton", "click scrambleButton", "type scrambleCodeInput " + code, "click useInputButton", "wait 0.5", "click cancelButton");
+
+    /// <summary>The pieces' coordinates in the order the cube builds them.</summary>
+    protected static Vector3Int[] Coordinates() => Array.ConvertAll(Cells(), cell => cell.Coordinate);
 
     protected static Timer Timer => Object.FindObjectOfType<Timer>();
 

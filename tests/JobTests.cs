@@ -74,24 +74,24 @@ public class JobTests : GameTest
     [Fact]
     public void AScrambleCodeSpacedOrCompactResetsTheCubeAndPlaysIt()
     {
-        var solved = Array.ConvertAll(Cells(), cell => cell.Coordinate);
+        var solved = Coordinates();
         Swipe(At(-1, 1, -1, Direction.Fornt), At(1, 1, -1, Direction.Fornt));
-        Run("click settingButton", "click scrambleButton", "type scrambleCodeInput RUR'U2", "click useInputButton", "wait 0.5");
-        var compact = Array.ConvertAll(Cells(), cell => cell.Coordinate);
+        Scramble("RUR'U2");
+        var compact = Coordinates();
         Assert.NotEqual(solved, compact);
         Assert.False(Grid.isCanReback);
 
-        Run("click settingButton", "click scrambleButton", "type scrambleCodeInput R U R' U2", "click useInputButton", "wait 0.5");
-        Assert.Equal(compact, Array.ConvertAll(Cells(), cell => cell.Coordinate));
+        Scramble("R U R' U2");
+        Assert.Equal(compact, Coordinates());
 
         Run("click settingButton", "click scrambleButton", "click useSaveCodeButton", "wait 1");
-        Assert.NotEqual(solved, Array.ConvertAll(Cells(), cell => cell.Coordinate));
+        Assert.NotEqual(solved, Coordinates());
     }
 
     [Fact]
     public void SolvingAScrambleRecordsItsTimeAndCodeWhichCanBeDeleted()
     {
-        Run("click settingButton", "click scrambleButton", "type scrambleCodeInput R", "click useInputButton", "wait 0.5", "click cancelButton");
+        Scramble("R");
         // R' carries each of these sides to the next. On the turned layer's corner whose other two
         // sides face the camera, whichever side the scramble turned up, swipe from one to the other.
         Direction[] cycle = { Direction.Up, Direction.Fornt, Direction.Down, Direction.Back };
@@ -116,7 +116,7 @@ public class JobTests : GameTest
     [Fact]
     public void UndoTurnsBackEveryMoveSinceTheRebuildAndIsInertWithNone()
     {
-        var solved = Array.ConvertAll(Cells(), cell => cell.Coordinate);
+        var solved = Coordinates();
         Assert.Contains("rebackButton is disabled", Run("click settingButton", "click rebackButton"));
         Assert.Equal(Color.gray, Find<Text>("rebackButton").color);
         Run("click cancelButton");
@@ -124,7 +124,7 @@ public class JobTests : GameTest
         Swipe(At(1, 1, -1, Direction.Fornt), At(1, -1, -1, Direction.Fornt));
 
         Run("click settingButton", "click rebackButton", "wait 1");
-        Assert.Equal(solved, Array.ConvertAll(Cells(), cell => cell.Coordinate));
+        Assert.Equal(solved, Coordinates());
         Assert.Null(GameObject.Find("settingView"));
     }
 
@@ -154,16 +154,8 @@ public class JobTests : GameTest
     [Fact]
     public void TheLanguageComesFromTheSystemOnAFirstRunOrFromSettings()
     {
-        var lang = Environment.GetEnvironmentVariable("LANG");
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-        try
-        {
-            Device.Start();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("LANG", lang);
-        }
+        Device.Start();
         Run("click settingButton");
         Assert.Equal("Scramble", TextOf("scrambleButtonText"));
         Assert.Equal("Cube drag speed : 75", TextOf("scrollVelocityText"));
@@ -200,7 +192,9 @@ public class JobTests : GameTest
         Assert.Contains(Color.black, Cell(0, -1, 0).roundCube.whole.GetComponent<MeshFilter>().mesh.colors);
         Assert.DoesNotContain(Color.white, Cell(0, -1, 0).roundCube.whole.GetComponent<MeshFilter>().mesh.colors);
 
-        Run("click frontColorEditButton", "type gInput 255", "slide bSlider 0.5", "type colorConfigNameInput mine", "click colorConfigSaveButton");
+        Run("click frontColorEditButton", "type gInput 255", "slide bSlider 0.5");
+        Assert.Equal("127", Find<InputField>("bInput").text);
+        Run("type colorConfigNameInput mine", "click colorConfigSaveButton");
         var front = new Color(1, 1, 0.5f);
         Assert.Equal("mine", Grid.model.currentColorsConfig.name);
         Assert.Contains(front, Cell(0, 0, -1).roundCube.whole.GetComponent<MeshFilter>().mesh.colors);
