@@ -302,7 +302,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         B,
         D,
         F,

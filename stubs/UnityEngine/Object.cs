@@ -174,11 +174,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         /// <summary>Keeps the world position and rotation.</summary>
         public void SetParent(Transform parent) => SetParent(parent, true);
@@ -219,11 +215,7 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
+        public Vector3 localEulerAngles => localRotation.eulerAngles;
 
         public Vector3 eulerAngles
         {
@@ -231,18 +223,8 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            var turn = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.World)
-            {
-                rotation = turn * rotation;
-            }
-            else
-            {
-                localRotation = localRotation * turn;
-            }
-        }
+        /// <summary>Turns about an axis in world space.</summary>
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) => rotation = Quaternion.AngleAxis(angle, axis) * rotation;
     }
 
     public class RectTransform : Transform
@@ -273,8 +255,7 @@ namespace UnityEngine
 
     public enum Space
     {
-        World,
-        Self
+        World
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -287,9 +268,9 @@ namespace UnityEngine
     {
         public readonly Type[] types;
 
-        public RequireComponent(Type type, Type type2 = null, Type type3 = null)
+        public RequireComponent(Type type, Type type2 = null)
         {
-            types = new[] { type, type2, type3 };
+            types = new[] { type, type2 };
         }
     }
 

@@ -13,8 +13,6 @@ namespace UnityEngine
     public enum ScreenOrientation
     {
         Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
         LandscapeRight
     }
 
@@ -39,8 +37,7 @@ namespace UnityEngine
             set
             {
                 screenOrientation = value;
-                bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
-                if (landscape != width > height)
+                if (value == ScreenOrientation.LandscapeRight != width > height)
                 {
                     (width, height) = (height, width);
                 }

@@ -101,7 +101,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public float distance;
     }
 
     public abstract class Collider : Behaviour
@@ -160,7 +159,7 @@ namespace UnityEngine
                 if (collider.enabled && collider.Intersect(ray, out float distance) && distance < nearest)
                 {
                     nearest = distance;
-                    hit = new RaycastHit { collider = collider, point = ray.GetPoint(distance), distance = distance };
+                    hit = new RaycastHit { collider = collider, point = ray.GetPoint(distance) };
                 }
             }
             return hit.collider != null;
