@@ -142,7 +142,7 @@ namespace UnityEngine
                 {
                     foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                        if (!field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
                         {
                             members.Add(field);
                         }
