@@ -96,7 +96,7 @@ public class JobTests : GameTest
         // sides face the camera, whichever side the scramble turned up, swipe from one to the other.
         Direction[] cycle = { Direction.Up, Direction.Fornt, Direction.Down, Direction.Back };
         var c = Array.Find(Cells(), cell => cell.Coordinate.x == 1 && Math.Abs(cell.Coordinate.y) == 1 && Math.Abs(cell.Coordinate.z) == 1
-            && Visible(cell, (Direction)(2 * cell.Coordinate.y)) && Visible(cell, (Direction)(3 * cell.Coordinate.z))).Coordinate;
+            && Device.FacesCamera(cell.faces[(Direction)(2 * cell.Coordinate.y)]) && Device.FacesCamera(cell.faces[(Direction)(3 * cell.Coordinate.z)])).Coordinate;
         var ySide = (Direction)(2 * c.y);
         var zSide = (Direction)(3 * c.z);
         bool yFirst = cycle[(Array.IndexOf(cycle, ySide) + 1) % 4] == zSide;
@@ -260,11 +260,5 @@ public class JobTests : GameTest
         Assert.Equal("open URL http://www.cube-studio.example\nopen URL market://details?id=com.example.acuber\nopen URL http://www.cube-studio.example\n", console.ToString());
         Assert.Equal(string.Empty, PlayerPrefs.GetString("FuckAD", null));
         Assert.Null(GameObject.Find("settingView"));
-    }
-
-    private static bool Visible(CubeCell cell, Direction side)
-    {
-        var sticker = cell.faces[side].transform.position;
-        return Vector3.Dot(sticker - cell.transform.position, Camera.main.transform.position - sticker) > 0;
     }
 }

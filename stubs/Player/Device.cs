@@ -135,19 +135,24 @@ public static class Device
         return control;
     }
 
+    /// <summary>Whether the sticker's side of its piece faces the main camera.</summary>
+    public static bool FacesCamera(CubeFace face)
+    {
+        var position = face.transform.position;
+        return Vector3.Dot(position - face.cubeCell.transform.position, Camera.main.transform.position - position) > 0;
+    }
+
     private static void Show(TextWriter output)
     {
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
             output.WriteLine($"{text.name}: {text.text}");
         }
-        var camera = Camera.main;
         foreach (var face in UnityEngine.Object.FindObjectsOfType<CubeFace>())
         {
-            var position = face.transform.position;
-            if (Vector3.Dot(position - face.cubeCell.transform.position, camera.transform.position - position) > 0)
+            if (FacesCamera(face))
             {
-                var screen = camera.WorldToScreenPoint(position);
+                var screen = Camera.main.WorldToScreenPoint(face.transform.position);
                 output.WriteLine($"sticker {Mathf.RoundToInt(screen.x)} {Mathf.RoundToInt(screen.y)} {face.cubeCell.Coordinate} {face.faceDirection}");
             }
         }
