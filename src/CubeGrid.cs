@@ -684,7 +684,6 @@ public class CubeGrid : MonoBehaviour
 
     public void ScrambleWithCode(string code)
     {
-        isScrambling = true;
         if (isLoading)
         {
             return;
@@ -785,6 +784,7 @@ public class CubeGrid : MonoBehaviour
         // 0 play R, U, F.
         rotationList.Reverse();
         axisList.Reverse();
+        isScrambling = rotationList.Count > 0;
         // History is cleared so the scramble itself cannot be undone, and the view is then dropped
         // into a random orientation.
         LoadRotationAndAxis(rotationList.Count - 1, rotationList, axisList, () =>

@@ -85,4 +85,19 @@ public class CubeGridTests : GameTest
         Scramble("R");
         Assert.Equal(Coordinates(), skipped);
     }
+
+    [Fact]
+    public void AScrambleThatPlaysNoTurnLeavesLaterTurnsTheirTime()
+    {
+        // "XYZ" has no move at all; "X Y" has moves but no known letter.
+        foreach (var code in new[] { "XYZ", "X Y" })
+        {
+            Scramble(code);
+            var solved = Coordinates();
+            Run("touch " + At(-1, 1, -1, Direction.Fornt), "move " + At(1, 1, -1, Direction.Fornt), "wait 0.1");
+            Assert.Equal(solved, Coordinates());
+            Run("wait 0.5", "up");
+            Assert.NotEqual(solved, Coordinates());
+        }
+    }
 }
