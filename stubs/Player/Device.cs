@@ -1,6 +1,7 @@
 // Stand-in for Unity's player on a phone: loads the game, runs frames of 1/60 s and reads standard
 // input a line at a time as the device's touch screen and keyboard. There is no renderer, so `show`
-// prints what the screen holds: the active texts, then the stickers that face the main camera.
+// prints what the screen holds: the active texts and controls, then the stickers that face the main
+// camera with the colours drawn there.
 using System;
 using System.Globalization;
 using System.IO;
@@ -148,13 +149,57 @@ public static class Device
         {
             output.WriteLine($"{text.name}: {text.text}");
         }
+        foreach (var toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+        {
+            output.WriteLine($"{toggle.name}: {(toggle.isOn ? "on" : "off")}");
+        }
+        foreach (var slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+        {
+            output.WriteLine($"{slider.name}: {slider.value.ToString(CultureInfo.InvariantCulture)}");
+        }
+        foreach (var field in UnityEngine.Object.FindObjectsOfType<InputField>())
+        {
+            output.WriteLine($"{field.name}: {field.text}");
+        }
         foreach (var face in UnityEngine.Object.FindObjectsOfType<CubeFace>())
         {
             if (FacesCamera(face))
             {
                 var screen = Camera.main.WorldToScreenPoint(face.transform.position);
-                output.WriteLine($"sticker {Mathf.RoundToInt(screen.x)} {Mathf.RoundToInt(screen.y)} {face.cubeCell.Coordinate} {face.faceDirection}");
+                output.WriteLine($"sticker {Mathf.RoundToInt(screen.x)} {Mathf.RoundToInt(screen.y)} {face.cubeCell.Coordinate} {face.faceDirection} {ColorAt(face)}");
             }
         }
     }
+
+    /// <summary>
+    /// What the screen draws at the sticker's centre: the colour of the nearest vertex among its
+    /// piece's meshes, times that mesh's material colour, as #RRGGBB.
+    /// </summary>
+    private static string ColorAt(CubeFace face)
+    {
+        var centre = face.transform.position;
+        var nearest = float.MaxValue;
+        var color = Color.black;
+        foreach (Transform child in face.cubeCell.transform)
+        {
+            if (!child.GetComponent<RoundCubePieceMesh>())
+            {
+                continue;
+            }
+            var mesh = child.GetComponent<MeshFilter>().mesh;
+            var tint = child.GetComponent<MeshRenderer>().material.color;
+            for (int i = 0; i < mesh.vertices.Length; i++)
+            {
+                var distance = (child.position + child.rotation * mesh.vertices[i] - centre).magnitude;
+                if (distance < nearest)
+                {
+                    nearest = distance;
+                    color = new Color(mesh.colors[i].r * tint.r, mesh.colors[i].g * tint.g, mesh.colors[i].b * tint.b);
+                }
+            }
+        }
+        return $"#{Channel(color.r)}{Channel(color.g)}{Channel(color.b)}";
+    }
+
+    private static string Channel(float value) => Mathf.RoundToInt(value * 255).ToString("X2");
 }
