@@ -217,10 +217,16 @@ public class ColorsSettingView : BaseView
             bool found = false;
             for (int i = 0; i < model.colorsConfigs.list.Count; i++)
             {
-                // Names are the identity: an existing name is not added again.
+                // Names are the identity: an existing name is not added again, but a saved scheme
+                // takes the edits.
                 if (model.colorsConfigs.list[i].name == name)
                 {
                     found = true;
+                    if (model.colorsConfigs.list[i].canDelete)
+                    {
+                        editColorConfig.canDelete = true;
+                        model.colorsConfigs.list[i] = editColorConfig;
+                    }
                     break;
                 }
             }
@@ -231,8 +237,8 @@ public class ColorsSettingView : BaseView
                 model.colorsConfigs.list.Add(editColorConfig);
             }
 
-            // Becomes current even when the name matched an existing entry, whose list copy stays
-            // unchanged.
+            // Becomes current even when the name matched an existing entry; a built-in entry's list
+            // copy stays unchanged.
             model.currentColorsConfig = editColorConfig;
             settingCallback(model);
         }

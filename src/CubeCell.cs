@@ -478,13 +478,13 @@ public class CubeCell : MonoBehaviour
             face.GetComponent<MeshRenderer>().material.color = color;
         }
 
-        // When edge colours follow the faces, the edge always fades, whatever the animation flag
-        // says.
-        if (cubeStyle.edgeSameColor)
+        // When edge colours follow the faces, the edge changes with its face; otherwise it keeps
+        // its own colour.
+        if (cubeStyle.edgeSameColor && animation)
         {
             edge.GetComponent<MeshRenderer>().material.DOColor(color, 0.17f);
         }
-        else
+        else if (cubeStyle.edgeSameColor)
         {
             edge.GetComponent<MeshRenderer>().material.color = color;
         }

@@ -84,6 +84,12 @@ public class CubeGrid : MonoBehaviour
             SetCameraScale(Setting.GetScale());
         }
         this.model = model;
+        // A turn or replay still playing is stopped with the cells it turns, so it leaves the new
+        // cube alone.
+        axis.DOKill();
+        isRotating = false;
+        isLoading = false;
+        isScrambling = false;
         if (grid != null)
         {
             for (int i = 0; i < grid.Length; i++)
@@ -632,7 +638,7 @@ public class CubeGrid : MonoBehaviour
 
     public void Reback()
     {
-        if (isLoading)
+        if (isLoading || isRotating)
         {
             return;
         }
@@ -684,7 +690,7 @@ public class CubeGrid : MonoBehaviour
 
     public void ScrambleWithCode(string code)
     {
-        if (isLoading)
+        if (isLoading || isRotating)
         {
             return;
         }

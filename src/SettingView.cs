@@ -417,15 +417,18 @@ public class SettingView : BaseView
     #endregion
     public void OnContactButtonClick()
     {
-        Application.OpenURL(new UnityWebRequest("www.cube-studio.example").url);
+        using var request = new UnityWebRequest("www.cube-studio.example");
+        Application.OpenURL(request.url);
     }
     public void OnScoreButtonClick()
     {
         var bundleId = "com.example.acuber";
-        Application.OpenURL(new UnityWebRequest($"market://details?id={bundleId}").url);
+        using var request = new UnityWebRequest($"market://details?id={bundleId}");
+        Application.OpenURL(request.url);
     }
     public void OnDonationButtonClick()
     {
-        Application.OpenURL(new UnityWebRequest("www.cube-studio.example").url);
+        using var request = new UnityWebRequest("www.cube-studio.example");
+        Application.OpenURL(request.url);
     }
 }

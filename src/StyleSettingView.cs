@@ -76,6 +76,8 @@ public class StyleSettingView : BaseView
         base.Show(model, settingCallback, dismissCallback);
 
         InitUIData();
+        isSettingData = true;
+        Fixed();
         ResetUIData();
         ResizeContentView();
     }
@@ -151,6 +153,10 @@ public class StyleSettingView : BaseView
         else
         {
             XYZRoundToggle.isOn = true;
+            ((Component)roundModeToggle).gameObject.SetActive(true);
+            ((Component)xRoundToggle).gameObject.SetActive(true);
+            ((Component)yRoundToggle).gameObject.SetActive(true);
+            ((Component)zRoundToggle).gameObject.SetActive(true);
             xRoundnessView.gameObject.SetActive(editingStyle.xOver);
             yRoundnessView.gameObject.SetActive(editingStyle.yOver);
             zRoundnessView.gameObject.SetActive(editingStyle.zOver);
@@ -267,6 +273,7 @@ public class StyleSettingView : BaseView
     {
         selectStyle = model.cubeStyles.list[value];
         editingStyle = selectStyle;
+        isSettingData = true;
         Fixed();
         ResetUIData();
         model.currentCubeStyle = selectStyle;
@@ -297,6 +304,7 @@ public class StyleSettingView : BaseView
         {
             faceModeToggle.isOn = false;
         }
+        Fixed();
     }
     public void OnFaceSameColorToggleClick(bool value)
     {
@@ -356,16 +364,28 @@ public class StyleSettingView : BaseView
     }
     public void OnXRoundnessSliderChange(float value)
     {
+        if (isSettingData)
+        {
+            return;
+        }
         editingStyle.xValue = (int)value;
         xRoundnessLabel.i18nTFormat("左右面圆角率 : {0}", editingStyle.xValue);
     }
     public void OnYRoundnessSliderChange(float value)
     {
+        if (isSettingData)
+        {
+            return;
+        }
         editingStyle.yValue = (int)value;
         yRoundnessLabel.i18nTFormat("上下面圆角率 : {0}", editingStyle.yValue);
     }
     public void OnZRoundnessSliderChange(float value)
     {
+        if (isSettingData)
+        {
+            return;
+        }
         editingStyle.zValue = (int)value;
         zRoundnessLabel.i18nTFormat("前后面圆角率 : {0}", editingStyle.zValue);
 
@@ -397,14 +417,19 @@ public class StyleSettingView : BaseView
         var name = styleNameInput.text;
         if (name.Length > 0)
         {
-            // Names are unique. Saving under an existing name only switches to the edited style
-            // and does not add a copy.
+            // Names are unique. Saving under an existing name does not add a copy; a saved style
+            // takes the edits and a built-in one stays as it is.
             bool exsit = false;
             for (int i = 0; i < model.cubeStyles.list.Count; i++)
             {
                 if (model.cubeStyles.list[i].name == name)
                 {
                     exsit = true;
+                    if (model.cubeStyles.list[i].canDelete)
+                    {
+                        editingStyle.canDelete = true;
+                        model.cubeStyles.list[i] = editingStyle;
+                    }
                     break;
                 }
             }

@@ -39,8 +39,7 @@ static class EnumExtension
         }
 
         RemarkAttribute dna = (RemarkAttribute) fieldInfo.GetCustomAttribute(typeof(RemarkAttribute));
-        // A member without a RemarkAttribute gets null from GetCustomAttribute here, and reading
-        // Remark from it throws.
-        return dna.Remark;
+        // A member without a RemarkAttribute also yields an empty string.
+        return dna == null ? string.Empty : dna.Remark;
     }
 }

@@ -51,6 +51,8 @@ public class JobTests : GameTest
         Swipe(right, left);
         Assert.True(Timer.isDone);
         Assert.All(Cells(), cell => Assert.Equal(Color.white, MaterialColor(cell.roundCubePiece.frontFace)));
+        // This style's edges keep their own colour: they are never dimmed.
+        Assert.All(Cells(), cell => Assert.Equal(Color.white, MaterialColor(cell.roundCubePiece.frontEdge)));
     }
 
     [Fact]
@@ -75,7 +77,10 @@ public class JobTests : GameTest
     public void AScrambleCodeSpacedOrCompactResetsTheCubeAndPlaysIt()
     {
         var solved = Coordinates();
-        Swipe(At(-1, 1, -1, Direction.Fornt), At(1, 1, -1, Direction.Fornt));
+        // A scramble used while a turn still plays is ignored; the turn stays undoable.
+        Run("touch " + At(-1, 1, -1, Direction.Fornt), "move " + At(1, 1, -1, Direction.Fornt), "up");
+        Scramble("R");
+        Assert.True(Grid.isCanReback);
         Scramble("RUR'U2");
         var compact = Coordinates();
         Assert.NotEqual(solved, compact);
@@ -126,11 +131,18 @@ public class JobTests : GameTest
         Run("click settingButton", "click rebackButton", "wait 1");
         Assert.Equal(solved, Coordinates());
         Assert.Null(GameObject.Find("settingView"));
+
+        // Undo while a turn still plays does nothing, and the cube stays free to undo it after.
+        Run("touch " + At(-1, 1, -1, Direction.Fornt), "move " + At(1, 1, -1, Direction.Fornt), "up", "click settingButton", "click rebackButton", "wait 0.5");
+        Run("click settingButton", "click rebackButton", "wait 1");
+        Assert.Equal(solved, Coordinates());
     }
 
     [Fact]
     public void SettingsApplyAtOnceAndAreBackOnTheNextStart()
     {
+        // The size changes while a turn still plays: the new cube is built whole and stays so.
+        Run("touch " + At(-1, 1, -1, Direction.Fornt), "move " + At(1, 1, -1, Direction.Fornt), "up");
         Run("click settingButton", "pick cubeSizeDropdown 2", "toggle soundToggle off", "toggle timerToggle off",
             "toggle assistCameraToggle off", "pick easeTypeDropdown 1", "slide scrollVelocitySlider 200", "toggle landscapeToggle on", "wait 1");
         Assert.Equal(56, Cells().Length);
@@ -141,8 +153,9 @@ public class JobTests : GameTest
         Assert.Equal(1334, Screen.width);
         Assert.Equal(2 + 4 * 750f / 1334, Camera.main.transform.position.x, 3);
 
+        var rebuilt = Coordinates();
         Device.Start();
-        Assert.Equal(56, Cells().Length);
+        Assert.Equal(rebuilt, Coordinates());
         Assert.Equal(1334, Screen.width);
         Run("click settingButton");
         Assert.False(Find<Toggle>("soundToggle").isOn);
@@ -171,15 +184,24 @@ public class JobTests : GameTest
         Assert.Contains(corner, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.vertices);
         Run("click settingButton", "click styleSettingButton", "pick styleSelectDropdown 1");
         Assert.DoesNotContain(corner, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.NotNull(GameObject.Find("roundModeToggle"));
+        // Face mode caps the axes at the edge length 1; reopened without it, they show 2 again.
+        Run("toggle faceModeToggle on", "click styleCannelButton", "click styleSettingButton");
+        Assert.Equal(2, Find<Slider>("xRoundnessSlider").value);
         Assert.Contains("styleSaveButton is disabled", Run("click styleSaveButton"));
         Assert.Contains("styleDeleteButton is disabled", Run("click styleDeleteButton"));
 
-        Run("slide resolutionSlider 20", "type styleNameInput mine", "click styleSaveButton");
+        Run("slide resolutionSlider 20", "slide xRoundnessSlider 8", "type styleNameInput mine", "click styleSaveButton");
         Assert.Equal("mine", Grid.model.currentCubeStyle.name);
         Assert.Equal(3, Grid.model.cubeStyles.list.Count);
         Assert.Equal(6 * 20 * 20 * 6, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.triangles.Length);
+        Run("click styleSettingButton", "slide resolutionSlider 30", "click styleSaveButton");
+        Assert.Equal(30, Grid.model.cubeStyles.list[2].resolution);
 
-        Run("click styleSettingButton", "click styleDeleteButton");
+        // Chosen after this style, the round style's axes are not capped at its own maximum 5.
+        Run("click styleSettingButton", "pick styleSelectDropdown 1");
+        Assert.Equal(2, Find<Slider>("xRoundnessSlider").value);
+        Run("pick styleSelectDropdown 2", "click styleDeleteButton");
         Assert.Equal("标准", Grid.model.currentCubeStyle.name);
         Assert.Equal(2, Grid.model.cubeStyles.list.Count);
         Assert.Contains(corner, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.vertices);
@@ -198,6 +220,10 @@ public class JobTests : GameTest
         var front = new Color(1, 1, 0.5f);
         Assert.Equal("mine", Grid.model.currentColorsConfig.name);
         Assert.Contains(front, Cell(0, 0, -1).roundCube.whole.GetComponent<MeshFilter>().mesh.colors);
+        // Saved again under its own name, the scheme keeps the edit when it is chosen again.
+        Run("click colorSettingButton", "click frontColorEditButton", "type bInput 0", "click colorConfigSaveButton");
+        Run("click colorSettingButton", "pick colorConfigsDropdown 0", "pick colorConfigsDropdown 2");
+        Assert.Contains(new Color(1, 1, 0), Cell(0, 0, -1).roundCube.whole.GetComponent<MeshFilter>().mesh.colors);
 
         Run("click colorSettingButton", "click colorConfigDeleteButton");
         Assert.Equal("标准", Grid.model.currentColorsConfig.name);

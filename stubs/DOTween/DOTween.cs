@@ -1,5 +1,5 @@
-// Stand-in for DOTween: Ease, Tween, TweenCallback, RotateMode and the DORotate and DOColor
-// shortcuts. Tweens advance each frame by the frame's time through an updater object of the
+// Stand-in for DOTween: Ease, Tween, TweenCallback, RotateMode and the DORotate, DOColor and
+// DOKill shortcuts. Tweens advance each frame by the frame's time through an updater object of the
 // stand-in's own, end exactly on their end values and then call OnComplete once.
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace DG.Tweening
         private readonly float duration;
         private readonly Action<float> apply;
         private readonly int startFrame = Time.frameCount;
+        internal object target;
         private float elapsed;
         private Ease ease = Ease.OutQuint;
         private TweenCallback onComplete;
@@ -89,13 +90,13 @@ namespace DG.Tweening
             private void OnDestroy() => tweens.Clear();
         }
 
-        private static Tween Add(float duration, Action<float> apply)
+        private static Tween Add(object target, float duration, Action<float> apply)
         {
             if (!updater)
             {
                 updater = new GameObject("[DOTween]").AddComponent<Updater>();
             }
-            var tween = new Tween(duration, apply);
+            var tween = new Tween(duration, apply) { target = target };
             tweens.Add(tween);
             return tween;
         }
@@ -104,13 +105,16 @@ namespace DG.Tweening
         public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             var start = target.localRotation;
-            return Add(duration, share => target.localRotation = start * Quaternion.Euler(endValue * share));
+            return Add(target, duration, share => target.localRotation = start * Quaternion.Euler(endValue * share));
         }
 
         public static Tween DOColor(this Material target, Color endValue, float duration)
         {
             var start = target.color;
-            return Add(duration, share => target.color = share >= 1 ? endValue : Color.Lerp(start, endValue, share));
+            return Add(target, duration, share => target.color = share >= 1 ? endValue : Color.Lerp(start, endValue, share));
         }
+
+        /// <summary>Stops the target's tweens where they are, without calling their OnComplete.</summary>
+        public static void DOKill(this Transform target) => tweens.RemoveAll(tween => tween.target == (object)target);
     }
 }

@@ -263,9 +263,14 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         public string url;
+
+        /// <summary>There is no native handle to release.</summary>
+        public void Dispose()
+        {
+        }
 
         /// <summary>An address without a scheme gets http://.</summary>
         public UnityWebRequest(string url)
