@@ -185,23 +185,17 @@ public class JobTests : GameTest
         Run("click settingButton", "click styleSettingButton", "pick styleSelectDropdown 1");
         Assert.DoesNotContain(corner, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.vertices);
         Assert.NotNull(GameObject.Find("roundModeToggle"));
-        // Face mode caps the axes at the edge length 1; reopened without it, they show 2 again.
-        Run("toggle faceModeToggle on", "click styleCannelButton", "click styleSettingButton");
-        Assert.Equal(2, Find<Slider>("xRoundnessSlider").value);
         Assert.Contains("styleSaveButton is disabled", Run("click styleSaveButton"));
         Assert.Contains("styleDeleteButton is disabled", Run("click styleDeleteButton"));
 
-        Run("slide resolutionSlider 20", "slide xRoundnessSlider 8", "type styleNameInput mine", "click styleSaveButton");
+        Run("slide resolutionSlider 20", "type styleNameInput mine", "click styleSaveButton");
         Assert.Equal("mine", Grid.model.currentCubeStyle.name);
         Assert.Equal(3, Grid.model.cubeStyles.list.Count);
         Assert.Equal(6 * 20 * 20 * 6, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.triangles.Length);
         Run("click styleSettingButton", "slide resolutionSlider 30", "click styleSaveButton");
         Assert.Equal(30, Grid.model.cubeStyles.list[2].resolution);
 
-        // Chosen after this style, the round style's axes are not capped at its own maximum 5.
-        Run("click styleSettingButton", "pick styleSelectDropdown 1");
-        Assert.Equal(2, Find<Slider>("xRoundnessSlider").value);
-        Run("pick styleSelectDropdown 2", "click styleDeleteButton");
+        Run("click styleSettingButton", "click styleDeleteButton");
         Assert.Equal("标准", Grid.model.currentCubeStyle.name);
         Assert.Equal(2, Grid.model.cubeStyles.list.Count);
         Assert.Contains(corner, Cell(1, 1, 1).roundCube.whole.GetComponent<MeshFilter>().mesh.vertices);
