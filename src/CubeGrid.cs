@@ -628,7 +628,7 @@ public class CubeGrid : MonoBehaviour
         values.y = current[Random.Range(0, current.Length)];
         // Absolute angles are set while the cells hang under the axis, so the cube ends in exactly
         // this orientation whatever it was before. Logical coordinates are not touched.
-        axis.eulerAngles = (Vector3)values;
+        axis.eulerAngles = values;
         for (int i = 0; i < grid.Length; i++)
         {
             grid[i].SetParent(null);

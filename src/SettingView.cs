@@ -114,11 +114,11 @@ public class SettingView : BaseView
         rebackButton.enabled = enabled;
         if (enabled)
         {
-            ((Graphic)rebackButton.gameObject.GetComponent<Text>()).color = Color.white;
+            rebackButton.gameObject.GetComponent<Text>().color = Color.white;
         }
         else
         {
-            ((Graphic)rebackButton.gameObject.GetComponent<Text>()).color = Color.gray;
+            rebackButton.gameObject.GetComponent<Text>().color = Color.gray;
         }
     }
     /// <summary>

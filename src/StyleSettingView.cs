@@ -153,10 +153,10 @@ public class StyleSettingView : BaseView
         else
         {
             XYZRoundToggle.isOn = true;
-            ((Component)roundModeToggle).gameObject.SetActive(true);
-            ((Component)xRoundToggle).gameObject.SetActive(true);
-            ((Component)yRoundToggle).gameObject.SetActive(true);
-            ((Component)zRoundToggle).gameObject.SetActive(true);
+            roundModeToggle.gameObject.SetActive(true);
+            xRoundToggle.gameObject.SetActive(true);
+            yRoundToggle.gameObject.SetActive(true);
+            zRoundToggle.gameObject.SetActive(true);
             xRoundnessView.gameObject.SetActive(editingStyle.xOver);
             yRoundnessView.gameObject.SetActive(editingStyle.yOver);
             zRoundnessView.gameObject.SetActive(editingStyle.zOver);
@@ -172,11 +172,11 @@ public class StyleSettingView : BaseView
         styleSaveButton.enabled = styleNameInput.text.Length > 0;
         if (styleSaveButton.enabled)
         {
-            ((Graphic)styleSaveButton.gameObject.GetComponent<Text>()).color = Color.white;
+            styleSaveButton.gameObject.GetComponent<Text>().color = Color.white;
         }
         else
         {
-            ((Graphic)styleSaveButton.gameObject.GetComponent<Text>()).color = Color.gray;
+            styleSaveButton.gameObject.GetComponent<Text>().color = Color.gray;
         }
     }
     private void EnableStyleDeleteButton()
@@ -184,11 +184,11 @@ public class StyleSettingView : BaseView
         styleDeleteButton.enabled = !string.IsNullOrEmpty(selectStyle.name) && selectStyle.canDelete;
         if (styleDeleteButton.enabled)
         {
-            ((Graphic)styleDeleteButton.gameObject.GetComponent<Text>()).color = Color.white;
+            styleDeleteButton.gameObject.GetComponent<Text>().color = Color.white;
         }
         else
         {
-            ((Graphic)styleDeleteButton.gameObject.GetComponent<Text>()).color = Color.gray;
+            styleDeleteButton.gameObject.GetComponent<Text>().color = Color.gray;
         }
     }
     /// <summary>
@@ -252,10 +252,10 @@ public class StyleSettingView : BaseView
 
         roundModeToggle.isOn = false;
 
-        ((Component)roundModeToggle).gameObject.SetActive(value);
-        ((Component)xRoundToggle).gameObject.SetActive(value);
-        ((Component)yRoundToggle).gameObject.SetActive(value);
-        ((Component)zRoundToggle).gameObject.SetActive(value);
+        roundModeToggle.gameObject.SetActive(value);
+        xRoundToggle.gameObject.SetActive(value);
+        yRoundToggle.gameObject.SetActive(value);
+        zRoundToggle.gameObject.SetActive(value);
         xRoundnessView.gameObject.SetActive(value);
         yRoundnessView.gameObject.SetActive(value);
         zRoundnessView.gameObject.SetActive(value);

@@ -38,7 +38,7 @@ static class EnumExtension
             return string.Empty;
         }
 
-        RemarkAttribute dna = (RemarkAttribute) fieldInfo.GetCustomAttribute(typeof(RemarkAttribute));
+        RemarkAttribute dna = fieldInfo.GetCustomAttribute<RemarkAttribute>();
         // A member without a RemarkAttribute also yields an empty string.
         return dna == null ? string.Empty : dna.Remark;
     }
