@@ -37,36 +37,36 @@ public class CubeCell : MonoBehaviour
         {
             // Start from the edge colours and use a real face colour only on the sides that lie on
             // the outside of the cube.
-            var config2 = config.ToEdgeConfig();
+            var pieceConfig = config.ToEdgeConfig();
             if (coordinate.z == minIndex)
             {
-                config2.frontColor = config.frontColor;
+                pieceConfig.frontColor = config.frontColor;
             }
             else if (coordinate.z == maxIndex)
             {
-                config2.backColor = config.backColor;
+                pieceConfig.backColor = config.backColor;
             }
 
             if (coordinate.x == minIndex)
             {
-                config2.leftColor = config.leftColor;
+                pieceConfig.leftColor = config.leftColor;
             }
             else if (coordinate.x == maxIndex)
             {
-                config2.rightColor = config.rightColor;
+                pieceConfig.rightColor = config.rightColor;
             }
 
             if (coordinate.y == minIndex)
             {
-                config2.downColor = config.downColor;
+                pieceConfig.downColor = config.downColor;
             }
             else if (coordinate.y == maxIndex)
             {
-                config2.upColor = config.upColor;
+                pieceConfig.upColor = config.upColor;
             }
 
-            config2.name = config.name;
-            config = config2;
+            pieceConfig.name = config.name;
+            config = pieceConfig;
         }
 
         var round = RoundXYZ.zero;

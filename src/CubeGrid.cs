@@ -624,8 +624,8 @@ public class CubeGrid : MonoBehaviour
         }
         // Unity applies y last, about world up. The six face choices times four spins give all 24
         // orientations.
-        int[] current = { 0, 90, -90, 180 };
-        values.y = current[Random.Range(0, current.Length)];
+        int[] yAngles = { 0, 90, -90, 180 };
+        values.y = yAngles[Random.Range(0, yAngles.Length)];
         // Absolute angles are set while the cells hang under the axis, so the cube ends in exactly
         // this orientation whatever it was before. Logical coordinates are not touched.
         axis.eulerAngles = values;
@@ -810,8 +810,8 @@ public class CubeGrid : MonoBehaviour
     private List<string> AddSpaces(string code)
     {
         string newCode = "";
-        string m1 = "LRUDFB";
-        string m2 = "'2";
+        string faceLetters = "LRUDFB";
+        string modifiers = "'2";
         for (int i = 0; i < code.Length; i++)
         {
             string item = code[i].ToString();
@@ -820,7 +820,7 @@ public class CubeGrid : MonoBehaviour
             {
                 nextItem = code[i + 1].ToString();
             }
-            if (m1.IndexOf(item) >= 0)
+            if (faceLetters.IndexOf(item) >= 0)
             {
                 // Only face letters and a following modifier are copied, so "R2UF" becomes "R2 U
                 // F".
@@ -828,11 +828,11 @@ public class CubeGrid : MonoBehaviour
             }
             if (!string.IsNullOrEmpty(nextItem))
             {
-                if (m1.IndexOf(nextItem) >= 0)
+                if (faceLetters.IndexOf(nextItem) >= 0)
                 {
                     newCode += " ";
                 }
-                if (m2.IndexOf(nextItem) >= 0)
+                if (modifiers.IndexOf(nextItem) >= 0)
                 {
                     newCode += nextItem + " ";
                     i++;

@@ -38,8 +38,8 @@ static class EnumExtension
             return string.Empty;
         }
 
-        RemarkAttribute dna = fieldInfo.GetCustomAttribute<RemarkAttribute>();
+        RemarkAttribute remark = fieldInfo.GetCustomAttribute<RemarkAttribute>();
         // A member without a RemarkAttribute also yields an empty string.
-        return dna == null ? string.Empty : dna.Remark;
+        return remark == null ? string.Empty : remark.Remark;
     }
 }
