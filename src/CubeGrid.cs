@@ -182,11 +182,10 @@ public class CubeGrid : MonoBehaviour
                     isZoom = true;
                 }
 
-                float xx = doubleCurrDis - doubleLastDis;
                 // Only the sign of the distance change is used, moving 0.03 per frame with
                 // movement. Spreading the fingers lowers the scale and brings the camera closer.
                 // An unchanged distance counts as spreading.
-                currentScale += (xx < 0 ? 1 : -1) * 0.03f;
+                currentScale += (doubleCurrDis - doubleLastDis < 0 ? 1 : -1) * 0.03f;
                 SetCameraScale(currentScale);
 
                 doubleLastDis = doubleCurrDis;

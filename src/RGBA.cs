@@ -30,10 +30,9 @@ public class RGBA : MonoBehaviour
     }
     static float ToValue(string text)
     {
-        int value = 0;
         // Text that doesn't parse becomes 0; numbers above 255 give values above 1, which the
         // slider limits to its range.
-        int.TryParse(text, out value);
+        int.TryParse(text, out int value);
         return value / (float)max;
     }
 

@@ -29,10 +29,9 @@ static class EnumExtension
     /// </summary>
     public static string GetRemark(this Enum value)
     {
-        Type t = value.GetType();
         // Looks up the field by the value's name, so a value with no named member finds no field
         // and yields an empty string.
-        FieldInfo fieldInfo = t.GetField(value.ToString());
+        FieldInfo fieldInfo = value.GetType().GetField(value.ToString());
         if (fieldInfo == null)
         {
             return string.Empty;
