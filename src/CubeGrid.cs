@@ -77,8 +77,7 @@ public class CubeGrid : MonoBehaviour
         // cubeSize 0 gives a 2×2×2 cube.
         size = (int)model.cubeSize + 2;
         // The old model is read before it is replaced, so the camera is reset only when the cube
-        // size changes. size was already updated above, so the new distance uses it. this.model
-        // must be set before the first call.
+        // size changes. size was already updated above, so the new distance uses it.
         if (this.model.cubeSize != model.cubeSize)
         {
             SetCameraScale(Setting.GetScale());

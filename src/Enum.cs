@@ -11,7 +11,7 @@ public delegate void InputCallback(String inputString);
 public struct SettingModel
 {
     /// <summary>
-    /// Fields line up with SettingType entries in the same order; add or remove both together.
+    /// Each field is stored under its own SettingType entry; add or remove both together.
     /// </summary>
     public String                           fuckADToken;
     public Boolean                          showAssistCamera;

@@ -65,8 +65,8 @@ public class StyleSettingView : BaseView
     private bool isSettingData;
 
     /// <summary>
-    /// Both fields start from the current style. Edits change editingStyle, so whether they touch
-    /// the stored style depends on whether JSONCubeStyle is a class or a struct.
+    /// Both fields start from the current style. Edits change editingStyle, a copy of the struct,
+    /// so the stored style changes only when it is saved.
     /// </summary>
     public override void Show(SettingModel model, SettingCallback settingCallback, ActionCallback dismissCallback)
     {

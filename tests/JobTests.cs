@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, run from the start with the player's input.
+/// One test a job the game offers, run from the start with the player's input.
 /// </summary>
 public class JobTests : GameTest
 {
